@@ -431,13 +431,11 @@ namespace Goblin_Stomp
                     {
                         // Frames 4 to 7 fade the effect: alpha 0.8, 0.6, 0.4, 0.2.
                         float Alpha = 1f - .2f * (BEffectframe - 3);
-                        // The float Color constructor expects 0..1 channels, so these values above
-                        // 1 end up as full white tint.
-                        c = new Color(124f, 90f, 62f, Alpha);
+                        c = new Color(124, 90, 62) * Alpha;
                     }
                     else
                     {
-                        c = new Color(124f, 90f, 62f, 1f);
+                        c = new Color(124, 90, 62);
                     }
                     batch.Draw(BEffectTexture, BEffectPos, r, c, 0f, new Vector2(75f, 75f), 1f, 0, BEffectLayer);
                     // The heart highlight sits at a fixed screen position, independent of where
@@ -737,9 +735,8 @@ namespace Goblin_Stomp
                         * blastvelocity * (float)Math.Cos((blastangle * Math.PI) / 180) / 2;
                     ChunkVelocities[0].Z = blastvelocity * (float)Math.Sin((blastangle * Math.PI) / 180);
 
-                    // NextDouble is below 1, so this gives 0..4; the clamp turns 0 into 1, making
-                    // picture 1 twice as likely and range 1..4 for chunk 0.
-                    ChunkPics[0] = (int)(GobRand.NextDouble() * 5);  
+                    // NextDouble is below 1, so this gives 1..5 evenly for chunk 0.
+                    ChunkPics[0] = (int)(GobRand.NextDouble() * 5) + 1;  
                     if (ChunkPics[0] > 5)
                     {
                         ChunkPics[0] = 5;
@@ -832,13 +829,13 @@ namespace Goblin_Stomp
                     Frame += 1;
                     BiteTotalElapsed -= BiteTimePerFrame;
                 }
-                // The hit is tested on the last bite frame; BiteCheck passes false for the dead
-                // flag so only distance, jump and cooldown decide. Setting BiteWaitTimer makes
-                // later checks on this frame fail, so one bite counts once.
+                // The hit is tested on the last bite frame, so a bite under way when the avatar dies
+                // does not land. Setting BiteWaitTimer makes later checks on this frame fail, so one
+                // bite counts once.
                 if (Frame == BiteFrameCount - 1) 
                 {
 
-                    if (BiteCheck(AvatarPosition, JumpHeight, false)) 
+                    if (BiteCheck(AvatarPosition, JumpHeight, AvatarDead)) 
                     {
                         BiteCount[0]++;
                         BiteWaitTimer = BiteWaitTime;

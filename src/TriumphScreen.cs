@@ -388,8 +388,7 @@ namespace Goblin_Stomp
             // below the ground layers at 0.998 and above.
             RenderHeight = .1f;
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend,
-                              SpriteSortMode.FrontToBack, SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.AlphaBlend);
             
             spriteBatch.Draw(Clouds, viewrect, Color.White);
 
