@@ -2,10 +2,14 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
+
+// One game at a time: MonoGame runs a single Game per process.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Goblin_Stomp.Tests
 {
@@ -16,8 +20,22 @@ namespace Goblin_Stomp.Tests
     public sealed class GameHost : IDisposable
     {
         readonly ConcurrentQueue<Step> steps = new ConcurrentQueue<Step>();
-        readonly Thread thread;
         readonly ManualResetEventSlim started = new ManualResetEventSlim();
+        readonly ManualResetEventSlim ended = new ManualResetEventSlim();
+
+        /// <summary>
+        /// MonoGame keeps to the thread that made the first game, so every game runs on this one.
+        /// </summary>
+        static readonly BlockingCollection<Action> GameThread = StartGameThread();
+
+        static BlockingCollection<Action> StartGameThread()
+        {
+            BlockingCollection<Action> jobs = new BlockingCollection<Action>();
+            Thread thread = new Thread(() => { foreach (Action job in jobs.GetConsumingEnumerable()) job(); });
+            thread.IsBackground = true;
+            thread.Start();
+            return jobs;
+        }
         Exception runError;
 
         public Game1 Game;
@@ -62,7 +80,7 @@ namespace Goblin_Stomp.Tests
             StorageFolder = Path.Combine(Path.GetTempPath(), "gametests-" + Guid.NewGuid().ToString("N"));
             StorageDevice.RootFolder = StorageFolder;
 
-            thread = new Thread(() =>
+            GameThread.Add(() =>
             {
                 try
                 {
@@ -78,10 +96,10 @@ namespace Goblin_Stomp.Tests
                 }
                 Ended = true;
                 started.Set();
+                ended.Set();
                 foreach (Step step in steps)
                     step.Finished.Set();
             });
-            thread.Start();
             started.Wait();
         }
 
@@ -152,14 +170,35 @@ namespace Goblin_Stomp.Tests
             return input;
         }
 
+        /// <summary>
+        /// Waits for the run loop to end, as it does when the game exits.
+        /// </summary>
+        public bool WaitForEnd(double seconds = 10)
+        {
+            return ended.Wait(TimeSpan.FromSeconds(seconds));
+        }
+
+        /// <summary>
+        /// Reads a field the class keeps to itself, e.g. a screen's goblins.
+        /// </summary>
+        public static T Field<T>(object owner, string name)
+        {
+            for (Type type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (field != null)
+                    return (T)field.GetValue(owner);
+            }
+            throw new MissingFieldException(owner.GetType().Name, name);
+        }
+
         public void Dispose()
         {
             if (!Ended)
             {
                 Do(() => Game.Exit());
-                thread.Join(TimeSpan.FromSeconds(10));
+                WaitForEnd();
             }
-            Game.Dispose();
             if (Directory.Exists(StorageFolder))
                 Directory.Delete(StorageFolder, true);
         }
