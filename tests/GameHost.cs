@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -27,6 +28,7 @@ namespace Goblin_Stomp.Tests
         /// MonoGame keeps to the thread that made the first game, so every game runs on this one.
         /// </summary>
         static readonly BlockingCollection<Action> GameThread = StartGameThread();
+        static readonly List<Game1> Spent = new List<Game1>();
 
         static BlockingCollection<Action> StartGameThread()
         {
@@ -89,6 +91,9 @@ namespace Goblin_Stomp.Tests
                     Game.Components.Add(new Pump(this));
                     started.Set();
                     Game.Run();
+                    // A spent game stays referenced: disposing it would shut the audio down for
+                    // the next one, and its platform's finalizer would quit SDL under it.
+                    Spent.Add(Game);
                 }
                 catch (Exception e)
                 {
