@@ -447,7 +447,7 @@ namespace Goblin_Stomp.Tests
         }
 
         [Fact]
-        public void DroppedMineFallsToTheGroundThenBlastsItsBox()
+        public void DroppedMineFallsToTheGroundThenBlastsItsBoxAndTheAvatarInIt()
         {
             using (GameHost host = new GameHost())
             {
@@ -485,29 +485,15 @@ namespace Goblin_Stomp.Tests
                     Assert.All(outside, g => Assert.False(g.Blasted));
                     Assert.Equal(252, round.KillCount[0]);
                     Assert.False(a.dead);
-                });
-            }
-        }
 
-        [Fact]
-        public void MineBlowsUpTheAvatarInItsBoxUpTo80High()
-        {
-            using (GameHost host = new GameHost())
-            {
-                GameplayScreen round = Round(host);
-                host.Do(() =>
-                {
-                    Goblin[] pool = Field<Goblin[]>(round, "Goblins");
-                    Mine[] mines = Field<Mine[]>(round, "Mines");
-                    Avatar a = Field<Avatar>(round, "avatar");
-                    round.KillCount[0] = 250;
+                    // Inside the box the avatar is blown up up to 80 high, not above.
                     a.screenPos = new Vector2(600, 550);
                     foreach (float height in new[] { 81f, 80f })
                     {
                         a.jumpheight = Vector2.Zero;
                         Step(a, Pad(), mines, pool);
                         Step(a, Pad(Buttons.LeftTrigger, 1f), mines, pool);
-                        Mine mine = mines.Single(m => !m.detonated);
+                        mine = mines.Single(m => !m.detonated);
                         for (int frame = 0; frame < 11; frame++)
                             mine.UpdateFrame(Tick);
                         a.jumpheight = new Vector2(0, height);
@@ -518,5 +504,6 @@ namespace Goblin_Stomp.Tests
                 });
             }
         }
+
     }
 }
