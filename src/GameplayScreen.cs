@@ -252,7 +252,7 @@ namespace Goblin_Stomp
 
             // FrontToBack sorting means draw order is set by layer depth, not by call order; text
             // and hearts use 0.99 and 1 to sit on top.
-            spriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.AlphaBlend);
+            spriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.NonPremultiplied);
 
             spriteBatch.Draw(background, viewrect, Color.White);
 			

@@ -431,7 +431,7 @@ namespace Goblin_Stomp
                     {
                         // Frames 4 to 7 fade the effect: alpha 0.8, 0.6, 0.4, 0.2.
                         float Alpha = 1f - .2f * (BEffectframe - 3);
-                        c = new Color(124, 90, 62) * Alpha;
+                        c = new Color(124, 90, 62, (int)(Alpha * 255));
                     }
                     else
                     {

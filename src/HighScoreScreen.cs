@@ -206,7 +206,7 @@ namespace Goblin_Stomp
           // stays partly visible.
           ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3);
 
-          batch.Begin();
+          batch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
           batch.Draw(Scroll, new Vector2(620, 0), null, FadeTrans, 0, new Vector2(620, 0), new Vector2(1.15f, 1), SpriteEffects.None, 1);
 

@@ -152,7 +152,7 @@ namespace Goblin_Stomp
                 // Alpha follows the screen transition, so the message fades in and out with it.
                 Color color = new Color(255, 255, 255, TransitionAlpha);
 
-                spriteBatch.Begin();
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 spriteBatch.DrawString(font, message, position, color, 0f, Vector2.Zero, 1.3f, SpriteEffects.None, .5f);
                 spriteBatch.End();
 

@@ -68,7 +68,7 @@ namespace Goblin_Stomp
             Color tintColor = new Color(255, 255, 255, TransitionAlpha);
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
             Rectangle viewrect = new Rectangle(0, 0, viewport.Width, viewport.Height);
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             
             spriteBatch.Draw(LogoPic, viewrect, tintColor);
             

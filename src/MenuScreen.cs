@@ -95,7 +95,7 @@ namespace Goblin_Stomp
             else
                 position.X += transitionOffset * 512;
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             for (int i = 0; i < menuEntries.Count; i++)
             {

@@ -85,7 +85,7 @@ namespace Goblin_Stomp
 
             Color color = new Color(255, 255, 255, TransitionAlpha);
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             spriteBatch.Draw(ScreenManager.MessageBoxPic, backgroundRectangle, color);
             spriteBatch.DrawString(font, message, textPosition, new Color(25, 14, 3, TransitionAlpha));

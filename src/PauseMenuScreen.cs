@@ -57,7 +57,7 @@ namespace Goblin_Stomp
 
             ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3);
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             spriteBatch.Draw(picture, position, new Color(255, 255, 255, TransitionAlpha));
             spriteBatch.End();
 

@@ -341,7 +341,7 @@ namespace Goblin_Stomp
         {
             Viewport viewport = GraphicsDevice.Viewport;
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             // alpha is expected in 0 to 255, and the byte cast keeps only the low 8 bits. Example:
             // 128 darkens the screen by about half.

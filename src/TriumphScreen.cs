@@ -388,7 +388,7 @@ namespace Goblin_Stomp
             // below the ground layers at 0.998 and above.
             RenderHeight = .1f;
 
-            spriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.AlphaBlend);
+            spriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.NonPremultiplied);
             
             spriteBatch.Draw(Clouds, viewrect, Color.White);
 

@@ -318,6 +318,24 @@ namespace Goblin_Stomp.Tests
                 Avatar avatar = host.Get(() => GameHost.Field<Avatar>(round, "avatar"));
 
                 host.Do(() => round.KillCount[0] = 300);
+
+                // Halfway through its fade the pitch lies over the street, no brighter than either.
+                Trial300killScreen pitch = null;
+                host.Until(() => (pitch = host.Screen<Trial300killScreen>()) != null && pitch.TransitionAlpha >= 100);
+                Color[] street = new Color[1], over = new Color[1], picture = new Color[1];
+                host.Do(() =>
+                {
+                    Rectangle at = new Rectangle(20, 700, 1, 1);
+                    round.Draw(new GameTime());
+                    host.Game.GraphicsDevice.GetBackBufferData(at, street, 0, 1);
+                    host.Manager.Draw(new GameTime());
+                    host.Game.GraphicsDevice.GetBackBufferData(at, over, 0, 1);
+                    host.Manager.TrialPitch.GetData(0, at, picture, 0, 1);
+                });
+                Assert.InRange(over[0].R, 0, System.Math.Max(street[0].R, picture[0].R));
+                Assert.InRange(over[0].G, 0, System.Math.Max(street[0].G, picture[0].G));
+                Assert.InRange(over[0].B, 0, System.Math.Max(street[0].B, picture[0].B));
+
                 host.WaitFor<Trial300killScreen>();
                 host.Press(Keys.Enter);
                 host.Until(() => avatar.exploded);

@@ -314,12 +314,12 @@ namespace Goblin_Stomp.Tests
         }
 
         [Fact]
-        public void BiteEffectIsDrawnTintedBrown()
+        public void BiteEffectIsDrawnTintedBrownAndFades()
         {
             using (GameHost host = new GameHost())
             {
                 GameplayScreen round = Round(host);
-                Color pixel = host.Get(() =>
+                Color[] pixels = host.Get(() =>
                 {
                     Goblin g = Place(Field<Goblin[]>(round, "Goblins")[0], 640, 400);
                     for (int frame = 0; frame < 5 && !g.BEffectplaying; frame++)
@@ -328,26 +328,36 @@ namespace Goblin_Stomp.Tests
                     Assert.Equal(1, round.BiteCount[0]);
 
                     GraphicsDevice device = host.Game.GraphicsDevice;
+                    Color[] read = new Color[3];
                     using (RenderTarget2D target = new RenderTarget2D(device, 1280, 720))
                     using (SpriteBatch batch = new SpriteBatch(device))
                     {
-                        device.SetRenderTarget(target);
-                        device.Clear(Color.Transparent);
-                        batch.Begin(SpriteSortMode.FrontToBack, BlendState.AlphaBlend);
-                        g.DrawFrame(batch);
-                        batch.End();
-                        device.SetRenderTarget(null);
-                        Color[] data = new Color[1280 * 720];
-                        target.GetData(data);
-                        return data[335 * 1280 + 640];   // the effect sits 65 px above the bitten avatar
+                        for (int i = 0; i < 3; i++)
+                        {
+                            // frame 0 is drawn whole, frame 5 at alpha 0.6, then the goblin alone
+                            typeof(Goblin).GetField("BEffectframe", System.Reflection.BindingFlags.Instance
+                                | System.Reflection.BindingFlags.NonPublic).SetValue(g, i * 5);
+                            g.BEffectplaying = i < 2;
+                            device.SetRenderTarget(target);
+                            device.Clear(Color.Black);
+                            batch.Begin(SpriteSortMode.FrontToBack, BlendState.NonPremultiplied);
+                            g.DrawFrame(batch);
+                            batch.End();
+                            device.SetRenderTarget(null);
+                            Color[] data = new Color[1280 * 720];
+                            target.GetData(data);
+                            read[i] = data[335 * 1280 + 640];   // the effect sits 65 px above the bitten avatar
+                        }
                     }
+                    return read;
                 });
                 // the placeholder effect is opaque (200, 40, 40); tinted by (124, 90, 62) it is
                 // (97, 14, 10), where a white tint would leave it (200, 40, 40)
-                Assert.InRange(pixel.R, 94, 100);
-                Assert.InRange(pixel.G, 11, 17);
-                Assert.InRange(pixel.B, 7, 13);
-                Assert.Equal(255, pixel.A);
+                Assert.InRange(pixels[0].R, 94, 100);
+                Assert.InRange(pixels[0].G, 11, 17);
+                Assert.InRange(pixels[0].B, 7, 13);
+                // at alpha 0.6 it is 0.6 of that over what lies beneath, not darkened twice
+                Assert.InRange(pixels[1].R, pixels[0].R * 0.6 + pixels[2].R * 0.4 - 3, pixels[0].R * 0.6 + pixels[2].R * 0.4 + 3);
             }
         }
 
