@@ -141,7 +141,13 @@ namespace Goblin_Stomp
             backgroundCue.Play();
         }
 
-        public override void UnloadContent() { content.Unload(); }
+        public override void UnloadContent()
+        {
+            content.Unload();
+            soundBank.Dispose();
+            waveBank.Dispose();
+            audioEngine.Dispose();
+        }
 
         public override void Update(GameTime gameTime, bool otherScreenHasFocus,
                                                        bool coveredByOtherScreen)

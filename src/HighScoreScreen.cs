@@ -164,7 +164,8 @@ namespace Goblin_Stomp
             EntryCharIndex = 0;
          
             // Names shorter than 15 are padded with spaces to the fixed 15 slots that the cursor
-            // and AcceptEntry index into. Uppercasing only happens in this padded case.
+            // and AcceptEntry index into. Every name is then uppercased to the characters that the
+            // entry steps through.
             if (EntryName.Length < 15)
             {
               int GoldfishPoo = EntryName.Length;
@@ -174,11 +175,11 @@ namespace Goblin_Stomp
               {
                 EntryName[j] = ' ';
               }
+            }
 
-              for (int i = 0; i < 15; i++)
-              {
-                EntryName[i] = Char.ToUpper(EntryName[i]);
-              }
+            for (int i = 0; i < 15; i++)
+            {
+              EntryName[i] = Char.ToUpper(EntryName[i]);
             }
 
 
@@ -407,7 +408,6 @@ namespace Goblin_Stomp
                   }
                 }
 
-                HSContainer.Dispose();
                 HSDataLoaded = true;
               }
               catch (StorageDeviceNotConnectedException)
@@ -423,6 +423,12 @@ namespace Goblin_Stomp
                 HSDataLoaded = true;
                 NeedsEntry = false;
                 NeedsEntryChecked = true;
+              }
+              finally
+              {
+                // The container is closed on the error paths too.
+                if (HSContainer != null)
+                  HSContainer.Dispose();
               }
             }
             else //no device available, use defaults
@@ -499,7 +505,6 @@ namespace Goblin_Stomp
                   }
                 }
 
-                HSContainer.Dispose();
                 SaveReqested = false;
               }
               catch (StorageDeviceNotConnectedException)
@@ -519,6 +524,12 @@ namespace Goblin_Stomp
                 NeedsEntryChecked = true;
                 NoDevice = true;
                 SaveReqested = false;
+              }
+              finally
+              {
+                // The container is closed on the error paths too.
+                if (HSContainer != null)
+                  HSContainer.Dispose();
               }
             }
             else //no device available, use defaults

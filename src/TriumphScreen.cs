@@ -229,6 +229,10 @@ namespace Goblin_Stomp
         public override void UnloadContent()
         {
             base.UnloadContent();
+            content.Unload();
+            soundBank.Dispose();
+            waveBank.Dispose();
+            audioEngine.Dispose();
         }
 
         #endregion
@@ -241,6 +245,9 @@ namespace Goblin_Stomp
                                                        bool coveredByOtherScreen)
         {
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
+
+            // The music plays on under the high scores, so the engine is serviced every frame.
+            audioEngine.Update();
 
             if (IsActive)
             {
@@ -360,11 +367,11 @@ namespace Goblin_Stomp
             }
             else
             {
-                // This is a held-button check, not a new-press check. A button still down from the
-                // previous screen will skip straight to the high scores.
-                if (gamePadState.IsButtonDown(Buttons.Start) ||
-                    gamePadState.IsButtonDown(Buttons.A) ||
-                    keyboardState.IsKeyDown(Keys.Enter))
+                // Only a new press skips, so a button still down from the round does not.
+                PlayerIndex player;
+                if (input.IsNewButtonPress(Buttons.Start, ControllingPlayer, out player) ||
+                    input.IsNewButtonPress(Buttons.A, ControllingPlayer, out player) ||
+                    input.IsNewKeyPress(Keys.Enter, ControllingPlayer, out player))
                 {
                     SummonHighScores();
                 }

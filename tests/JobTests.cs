@@ -354,6 +354,10 @@ namespace Goblin_Stomp.Tests
                 host.Do(() => LoadingScreen.Load(host.Manager, false, PlayerIndex.One, new TriumphScreen(12000)));
                 TriumphScreen triumph = host.WaitFor<TriumphScreen>();
                 Assert.True(GameHost.Field<bool>(triumph, "MaxedOut"));
+                // The engine lets the music's cue go once it has played out.
+                AudioEngine engine = GameHost.Field<AudioEngine>(triumph, "audioEngine");
+                host.Frames(60);
+                Assert.Empty(host.Get(() => GameHost.Field<List<Cue>>(engine, "ActiveCues")));
 
                 host.Press(Keys.Enter);
                 HighScoreScreen scores = host.WaitFor<HighScoreScreen>();
@@ -364,6 +368,9 @@ namespace Goblin_Stomp.Tests
                 host.Press(Keys.Escape);
                 ToMenu(host);
                 Assert.Null(host.Screen<TriumphScreen>());
+                // Gone, the screen has let its textures and audio go.
+                Assert.True(GameHost.Field<Texture2D>(triumph, "Clouds").IsDisposed);
+                Assert.True(engine.IsDisposed);
             }
         }
 
@@ -395,6 +402,18 @@ namespace Goblin_Stomp.Tests
                     Assert.Equal(new[] { "OLD TROLL KING", "BOB!", "QRT" }, table.PlayerName.Take(3));
                     Assert.Equal(new[] { 4761, 2000, 1225 }, table.Score.Take(3));
                     Assert.Contains("BOB!", File.ReadAllText(ScoreFile(host)));
+                    host.Press(Keys.Escape);
+                    ToMenu(host);
+
+                    // A gamertag that fills all 15 slots is uppercased too.
+                    Gamer.SignedInGamers[PlayerIndex.One] = new SignedInGamer { Gamertag = "Sir Pickleworth" };
+                    host.Do(() => LoadingScreen.Load(host.Manager, false, PlayerIndex.One, new TriumphScreen(1500)));
+                    host.WaitFor<TriumphScreen>();
+                    host.Press(Keys.Enter);
+                    scores = host.WaitFor<HighScoreScreen>();
+                    host.Until(() => GameHost.Field<bool>(scores, "EntryInitiated"));
+                    Assert.Equal("SIR PICKLEWORTH", new string(GameHost.Field<char[]>(scores, "EntryName")));
+                    host.Press(Keys.Enter);
                     host.Press(Keys.Escape);
                     ToMenu(host);
 
